@@ -281,9 +281,9 @@ namespace WelneNex
                                     }
                                     String backColor = "silver";
                                     int motif = _Motif;
-                                    if (System.Web.HttpContext.Current.Request.QueryString["motif"] != null)
+                                    if (int.TryParse(System.Web.HttpContext.Current.Request.QueryString["motif"], out int queryMotif))
                                     {
-                                        motif = int.Parse(System.Web.HttpContext.Current.Request.QueryString["motif"]);
+                                        motif = queryMotif;
                                     }
                                     int m = motif - 1;
                                     if (m > 9 || m < 0)

@@ -88,6 +88,7 @@ namespace WelneNex.Tests
         [Theory]
         [InlineData("motif=3", "url(/_layouts/15/images/WelneNex/xmas2.jpg)", "solid #f0f0f0;position:relative;width:375px; height:324px")]
         [InlineData("motif=11", "url(/_layouts/15/images/WelneNex/xmas1.jpg)")]
+        [InlineData("motif=abc", "url(/_layouts/15/images/WelneNex/xmas0.jpg)")]
         [InlineData("text=%3cb%3eHi%3c%2fb%3e%3cscript%3ex%3c%2fscript%3e", "<b>Hi</b>&lt;script&gt;x&lt;/script&gt;</p>")]
         [InlineData("ifr=1", "width:355px;")]
         public void QueryStringOverridesTheCard(string query, params string[] expected)
@@ -135,15 +136,6 @@ namespace WelneNex.Tests
             var html = Get("");
             Assert.Contains("<a href='http://www.fabrikam-software.example/sharepoint' title='Fabrikam Software Sharepoint Homepage'>FABRIKAM SOFTWARE</a>", html);
             Assert.Contains("Version 1.1.10", html);
-        }
-
-        [Fact]
-        public void BadMotifShowsErrorInsideThePart()
-        {
-            var html = Get("motif=abc");
-            Assert.Contains("<div class='zone'>Xmas Web Part Error:", html);
-            Assert.Contains("Version 1.1.10", html);
-            Assert.Contains("</form>", html);
         }
     }
 }
