@@ -220,8 +220,7 @@ namespace WelneNex
             String msg = "";    // trace messages
 
             String srcCSS = "";
-            String options = _Options;
-            foreach (String opt in options.Split('|'))
+            foreach (String opt in _Options.Split('|'))
             {
                 var option = opt;
                 String value = "";
@@ -345,7 +344,7 @@ namespace WelneNex
                                     String msgtext = _Body;
                                     if (System.Web.HttpContext.Current.Request.QueryString["text"] != null)
                                     {
-                                        msgtext = Microsoft.SharePoint.Utilities.SPHttpUtility.HtmlEncodeAllowSimpleTextFormatting(System.Web.HttpContext.Current.Request.QueryString["text"]); ;
+                                        msgtext = Microsoft.SharePoint.Utilities.SPHttpUtility.HtmlEncodeAllowSimpleTextFormatting(System.Web.HttpContext.Current.Request.QueryString["text"]);
                                     }
                                     if (!String.IsNullOrEmpty(msgtext))
                                     {
