@@ -310,13 +310,13 @@ namespace WelneNex
                                     }
                                     else
                                     {
-                                        String[] m2 = motifs[m].Split(';');
-                                        height = int.Parse(m2[0]);
+                                        String[] motifParts = motifs[m].Split(';');
+                                        height = int.Parse(motifParts[0]);
                                         if (height > _FrameHeight)
                                         {
                                             height = _FrameHeight;
                                         }
-                                        backColor = m2[1];
+                                        backColor = motifParts[1];
                                         if (sandbox)    // replace with your own image hosting provider
                                         {
                                             backImage = "https://googledrive.com/host/YOUR_FOLDER_ID/xmas" + m + ".jpg";
@@ -376,10 +376,10 @@ namespace WelneNex
                                     if (sandbox)
                                     {
                                         writer.Write("<script language='javascript' src='https://googledrive.com/host/YOUR_FOLDER_ID/xmas.js'></script>");
-                                        var s2 = "<script type=\"text/javascript\">\n";
-                                        s2 += "initsnow(" + width + "," + height + ");";
-                                        s2 += "</script>";
-                                        writer.Write(s2);
+                                        var initScript = "<script type=\"text/javascript\">\n";
+                                        initScript += "initsnow(" + width + "," + height + ");";
+                                        initScript += "</script>";
+                                        writer.Write(initScript);
                                     }
                                     else
                                     {
