@@ -247,165 +247,155 @@ namespace WelneNex
                 msg += "<li>Sandbox=" + sandbox;
             }
 
+            Boolean ifr = !String.IsNullOrEmpty(this.Page.Request.QueryString["ifr"]);
+            String content = "";    // Card inner HTML
+            String backImage = "";  // card image
+            String[] motifs = {
+                "400;#BBC5D5",
+                "400;#BBC5D5",
+                "324;#f0f0f0",
+                "400;#CACADE",
+                "300;#CACADE",
+                "375;#c0c0c0",
+                "400;#BBC5D5",
+                "400;#CDBCA0",
+                "400;#D5E5EB",
+                "400;#E0E0E0" };
+            try
             {
-                Boolean ifr = !String.IsNullOrEmpty(this.Page.Request.QueryString["ifr"]);
+                int width = _FrameWidth;
+                if (ifr)
                 {
-                    String content = "";    // Card inner HTML
+                    width = 355;
+                }
+                int height = _FrameHeight;
+                if (ifr)
+                {
+                    height = 420;
+                }
+                String backColor = "silver";
+                int motif = _Motif;
+                if (int.TryParse(System.Web.HttpContext.Current.Request.QueryString["motif"], out int queryMotif))
+                {
+                    motif = queryMotif;
+                }
+                int m = motif - 1;
+                if (m > 9 || m < 0)
+                {
+                    m = 1;
+                }
+                Boolean everyDay = _EveryDay;
+                if (System.Web.HttpContext.Current.Request.QueryString["everyday"] == "1")
+                {
+                    everyDay = true;
+                }
+                if (everyDay)
+                {
+                    var refdate = new DateTime(1800, 1, 1);
+                    var diff = DateTime.Today.Subtract(refdate);
+                    m = (int)(diff.TotalDays) % 10;
+                    if (trace)
                     {
-                        String backImage = "";  // card image
-                        {
-                            {
-                                String[] motifs = {
-                                    "400;#BBC5D5",
-                                    "400;#BBC5D5",
-                                    "324;#f0f0f0",
-                                    "400;#CACADE",
-                                    "300;#CACADE",
-                                    "375;#c0c0c0",
-                                    "400;#BBC5D5",
-                                    "400;#CDBCA0",
-                                    "400;#D5E5EB",
-                                    "400;#E0E0E0" };
-                                try
-                                {
-                                    int width = _FrameWidth;
-                                    if (ifr)
-                                    {
-                                        width = 355;
-                                    }
-                                    int height = _FrameHeight;
-                                    if (ifr)
-                                    {
-                                        height = 420;
-                                    }
-                                    String backColor = "silver";
-                                    int motif = _Motif;
-                                    if (int.TryParse(System.Web.HttpContext.Current.Request.QueryString["motif"], out int queryMotif))
-                                    {
-                                        motif = queryMotif;
-                                    }
-                                    int m = motif - 1;
-                                    if (m > 9 || m < 0)
-                                    {
-                                        m = 1;
-                                    }
-                                    Boolean everyDay = _EveryDay;
-                                    if (System.Web.HttpContext.Current.Request.QueryString["everyday"] == "1")
-                                    {
-                                        everyDay = true;
-                                    }
-                                    if (everyDay)
-                                    {
-                                        var refdate = new DateTime(1800, 1, 1);
-                                        var diff = DateTime.Today.Subtract(refdate);
-                                        m = (int)(diff.TotalDays) % 10;
-                                        if (trace)
-                                        {
-                                            msg += "<li>Motif=" + m;
-                                        }
-                                    }
-                                    if (!String.IsNullOrEmpty(_Backdrop))
-                                    {
-                                        backImage = _Backdrop;
-                                    }
-                                    else
-                                    {
-                                        String[] motifParts = motifs[m].Split(';');
-                                        height = int.Parse(motifParts[0]);
-                                        if (height > _FrameHeight)
-                                        {
-                                            height = _FrameHeight;
-                                        }
-                                        backColor = motifParts[1];
-                                        if (sandbox)    // replace with your own image hosting provider
-                                        {
-                                            backImage = "https://googledrive.com/host/YOUR_FOLDER_ID/xmas" + m + ".jpg";
-                                        }
-                                        else
-                                        {
-                                            backImage = imagePath + "xmas" + m + ".jpg";
-                                        }
-                                        if (m == 2 && width > 375)
-                                        {
-                                            width = 375;
-                                        }
-                                    }
-                                    content = "<table width=100% height=100% cellpadding=5 cellspacing=0 border=0>";
-                                    content += "<tr><td valign=top style='background-image:url(" + backImage + ");background-repeat:no-repeat;background-position:center;background-color:gray'>";
-                                    if (!String.IsNullOrEmpty(_Heading))
-                                    {
-                                        content += "<span";
-                                        if (!String.IsNullOrEmpty(_HeadingCSS))
-                                        {
-                                            content += " style='" + _HeadingCSS + "'";
-                                        }
-                                        content += ">" + _Heading + "</span>";
-                                    }
-                                    String msgtext = _Body;
-                                    if (System.Web.HttpContext.Current.Request.QueryString["text"] != null)
-                                    {
-                                        msgtext = Microsoft.SharePoint.Utilities.SPHttpUtility.HtmlEncodeAllowSimpleTextFormatting(System.Web.HttpContext.Current.Request.QueryString["text"]);
-                                    }
-                                    if (!String.IsNullOrEmpty(msgtext))
-                                    {
-                                        content += "<p";
-                                        if (!String.IsNullOrEmpty(_BodyCSS))
-                                        {
-                                            content += " style='" + _BodyCSS + "'";
-                                        }
-                                        content += ">" + msgtext + "</p>";
-                                    }
-                                    content += "</td></tr></table>";
-                                    if (_CenterWebpart)
-                                    {
-                                        writer.Write("<div style='width:100%;text-align:center'><center>");
-                                    }
-                                    writer.Write("<div class=ElsaVo style='border:10px solid " + backColor + ";position:relative;width:" + width + "px; height:" + height + "px; overflow:hidden'>");
-                                    writer.Write(content);
-                                    int snocount = 120;  // number of snowflakes
-                                    for (int i = 0; i <= snocount; i++)
-                                    {
-                                        writer.Write("<div id='sno" + i + "' style='position:absolute;top:-12px'>*</div>");
-                                    }
-                                    writer.Write("</div>");
-                                    if (_CenterWebpart)
-                                    {
-                                        writer.Write("</center></div>");
-                                    }
-                                    width = width - 2;
-                                    if (sandbox)
-                                    {
-                                        writer.Write("<script language='javascript' src='https://googledrive.com/host/YOUR_FOLDER_ID/xmas.js'></script>");
-                                        var initScript = "<script type=\"text/javascript\">\n";
-                                        initScript += "initsnow(" + width + "," + height + ");";
-                                        initScript += "</script>";
-                                        writer.Write(initScript);
-                                    }
-                                    else
-                                    {
-                                        if (!this.Page.ClientScript.IsStartupScriptRegistered("ElsaVoInit"))
-                                        {
-                                            this.Page.ClientScript.RegisterStartupScript(typeof(string),
-                                            "ElsaVoInit", "initsnow(" + width + "," + height + ");", true);
-                                        }
-                                    }
-                                    if (!String.IsNullOrEmpty(srcCSS))
-                                    {
-                                        writer.Write("<style>" + srcCSS + "</style>");
-                                    }
-                                    if (trace)
-                                    {
-                                        writer.Write("<ul style='font:8pt Consolas;color:black;background-color:#ffffcc;padding-left:1.5em'>" + msg + "</ul>");
-                                    }
-                                }
-                                catch (Exception ex)
-                                {
-                                    writer.Write("Xmas Web Part Error:" + ex.Message);
-                                }
-                            }
-                        }
+                        msg += "<li>Motif=" + m;
                     }
                 }
+                if (!String.IsNullOrEmpty(_Backdrop))
+                {
+                    backImage = _Backdrop;
+                }
+                else
+                {
+                    String[] motifParts = motifs[m].Split(';');
+                    height = int.Parse(motifParts[0]);
+                    if (height > _FrameHeight)
+                    {
+                        height = _FrameHeight;
+                    }
+                    backColor = motifParts[1];
+                    if (sandbox)    // replace with your own image hosting provider
+                    {
+                        backImage = "https://googledrive.com/host/YOUR_FOLDER_ID/xmas" + m + ".jpg";
+                    }
+                    else
+                    {
+                        backImage = imagePath + "xmas" + m + ".jpg";
+                    }
+                    if (m == 2 && width > 375)
+                    {
+                        width = 375;
+                    }
+                }
+                content = "<table width=100% height=100% cellpadding=5 cellspacing=0 border=0>";
+                content += "<tr><td valign=top style='background-image:url(" + backImage + ");background-repeat:no-repeat;background-position:center;background-color:gray'>";
+                if (!String.IsNullOrEmpty(_Heading))
+                {
+                    content += "<span";
+                    if (!String.IsNullOrEmpty(_HeadingCSS))
+                    {
+                        content += " style='" + _HeadingCSS + "'";
+                    }
+                    content += ">" + _Heading + "</span>";
+                }
+                String msgtext = _Body;
+                if (System.Web.HttpContext.Current.Request.QueryString["text"] != null)
+                {
+                    msgtext = Microsoft.SharePoint.Utilities.SPHttpUtility.HtmlEncodeAllowSimpleTextFormatting(System.Web.HttpContext.Current.Request.QueryString["text"]);
+                }
+                if (!String.IsNullOrEmpty(msgtext))
+                {
+                    content += "<p";
+                    if (!String.IsNullOrEmpty(_BodyCSS))
+                    {
+                        content += " style='" + _BodyCSS + "'";
+                    }
+                    content += ">" + msgtext + "</p>";
+                }
+                content += "</td></tr></table>";
+                if (_CenterWebpart)
+                {
+                    writer.Write("<div style='width:100%;text-align:center'><center>");
+                }
+                writer.Write("<div class=ElsaVo style='border:10px solid " + backColor + ";position:relative;width:" + width + "px; height:" + height + "px; overflow:hidden'>");
+                writer.Write(content);
+                int snocount = 120;  // number of snowflakes
+                for (int i = 0; i <= snocount; i++)
+                {
+                    writer.Write("<div id='sno" + i + "' style='position:absolute;top:-12px'>*</div>");
+                }
+                writer.Write("</div>");
+                if (_CenterWebpart)
+                {
+                    writer.Write("</center></div>");
+                }
+                width = width - 2;
+                if (sandbox)
+                {
+                    writer.Write("<script language='javascript' src='https://googledrive.com/host/YOUR_FOLDER_ID/xmas.js'></script>");
+                    var initScript = "<script type=\"text/javascript\">\n";
+                    initScript += "initsnow(" + width + "," + height + ");";
+                    initScript += "</script>";
+                    writer.Write(initScript);
+                }
+                else
+                {
+                    if (!this.Page.ClientScript.IsStartupScriptRegistered("ElsaVoInit"))
+                    {
+                        this.Page.ClientScript.RegisterStartupScript(typeof(string),
+                        "ElsaVoInit", "initsnow(" + width + "," + height + ");", true);
+                    }
+                }
+                if (!String.IsNullOrEmpty(srcCSS))
+                {
+                    writer.Write("<style>" + srcCSS + "</style>");
+                }
+                if (trace)
+                {
+                    writer.Write("<ul style='font:8pt Consolas;color:black;background-color:#ffffcc;padding-left:1.5em'>" + msg + "</ul>");
+                }
+            }
+            catch (Exception ex)
+            {
+                writer.Write("Xmas Web Part Error:" + ex.Message);
             }
         }
     }
