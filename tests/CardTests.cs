@@ -99,7 +99,7 @@ namespace WelneNex.Tests
                 Assert.Contains(part, html);
             }
         }
-    
+
         [Theory]
         [InlineData("everyday=1&", "")]
         [InlineData("", "EveryDay=\"true\"")]
